@@ -47,7 +47,7 @@ public class youcrosedtheline : MonoBehaviour
         if (other.transform.position.y < 0)
         {
             Vector3 newPosition = transform.position;
-            newPosition.y = 3f;
+            newPosition.y += 3f;
             other.transform.position = newPosition;
         }
 

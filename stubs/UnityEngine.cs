@@ -169,7 +169,7 @@ public class HeaderAttribute(string header) : Attribute
 
 public record struct Vector3(float x, float y, float z)
 {
-    public static Vector3 zero => new Vector3(0, 0, 0);
+    public static Vector3 zero => default;
     public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
     public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
