@@ -95,7 +95,7 @@ public static class Program
                 case "nvm": buttons?.nvm(); break;
                 case "move" when target != null: target.transform.localPosition = At(); break;
                 case "exit" when collider != null && boundary != null:
-                    target.GetComponent<Rigidbody>().velocity = At();
+                    collider.attachedRigidbody.velocity = At();
                     boundary.SendMessage("OnTriggerExit", collider);
                     break;
                 case "touch" when collider != null && boundary != null:

@@ -51,8 +51,8 @@ public class youcrosedtheline : MonoBehaviour
             other.transform.position = newPosition;
         }
 
-        // Requires a Rigidbody on the leaving object.
-        ApplyForceTowardsPoint(contactPoint, other.GetComponent<Rigidbody>());
+        // Requires a Rigidbody on the leaving collider or one of its parents.
+        ApplyForceTowardsPoint(contactPoint, other.attachedRigidbody);
 
         Debug.Log(string.Format("Contact point: {0} with: {1}", contactPoint, other));
     }

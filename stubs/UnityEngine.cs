@@ -304,15 +304,18 @@ public class Renderer : Component
     public Material material;
 }
 
-public class Collider : Component { }
+public class Collider : Component
+{
+    public Rigidbody attachedRigidbody => Body(transform);
+    static Rigidbody Body(Transform t) => t == null ? null : t.GetComponent<Rigidbody>() ?? Body(t.parent);
+}
 
 public enum ForceMode { Impulse }
 
 public class Rigidbody : Component
 {
     public Vector3 velocity;
-    public float mass = 1;
-    public void AddForce(Vector3 force, ForceMode mode) => velocity += force * (1 / mass);
+    public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
 }
 
 public record struct ContactPoint(Collider thisCollider, Collider otherCollider, Vector3 point, Vector3 normal);

@@ -11,13 +11,8 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            if (!scenes.TryGetValue(sceneName, out var build))
-            {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
             Engine.objects.Clear();
-            build();
+            scenes[sceneName]();
         }
     }
 }

@@ -122,6 +122,9 @@ public class JobTests
         Assert.False(block.GetComponent<XRGrabInteractable>().enabled);
         Run("");
         Assert.True(block.GetComponent<XRGrabInteractable>().enabled);
+        new GameObject("Handle").AddComponent<Collider>().transform.parent = block.transform;
+        Run("exit Handle 0 0 -1");
+        Assert.Equal(new Vector3(0, -2, -1), block.GetComponent<Rigidbody>().velocity);
         Assert.Contains("Boundary hit Block1", Run("touch Block1"));
         Run("exit Block0 0 0 0");
         Assert.Equal(new Vector3(-1, 1, 0), GameObject.Find("Block0").transform.position);
